@@ -1,0 +1,7 @@
+namespace BrakeBiasHelper.ViewModels
+{
+    public class WidgetViewModel
+    {
+        public WidgetViewModel() { }
+    }
+}
