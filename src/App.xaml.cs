@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace BrakeBiasHelper
+{
+    public partial class App : Application
+    {
+    }
+}

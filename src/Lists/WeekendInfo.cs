@@ -1,0 +1,6 @@
+namespace BrakeBiasHelper.Lists
+{
+    public class WeekendInfo
+    {
+    }
+}
