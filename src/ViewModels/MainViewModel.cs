@@ -18,7 +18,13 @@ namespace BrakeBiasHelper.ViewModels
         /// The folder that holds WindowData.json (Widget.jsonPath) and the Resources folder (Main.FolderPath).
         /// </summary>
         readonly string dataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\11Tenths\DRANEFENDriverOverlays\";
+        readonly string jsonPath;
         IRacingData iRacingData;
+
+        public MainViewModel()
+        {
+            this.jsonPath = dataPath + "WindowData.json";
+        }
 
         public void StartiRacing()
         {
@@ -46,9 +52,9 @@ namespace BrakeBiasHelper.ViewModels
         public void PopulateWindows()
         {
             Directory.CreateDirectory(dataPath + "Resources");
-            if (!File.Exists(dataPath + "WindowData.json"))
+            if (!File.Exists(jsonPath))
             {
-                File.WriteAllText(dataPath + "WindowData.json", "");
+                File.WriteAllText(jsonPath, "");
             }
             foreach (string page in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Resources")))
             {
@@ -95,7 +101,7 @@ namespace BrakeBiasHelper.ViewModels
 
         private List<WindowConf> ReadWindows()
         {
-            var jsonObj = File.ReadAllText(dataPath + "WindowData.json");
+            var jsonObj = File.ReadAllText(jsonPath);
             return JsonConvert.DeserializeObject<List<WindowConf>>(jsonObj) ?? new List<WindowConf>();
         }
     }
