@@ -100,7 +100,7 @@ namespace BrakeBiasHelper.Models
             {
                 Flag = "Checkered";
             }
-            if (sessionFlags.Contains(SessionFlags.StartHidden))
+            if (sessionFlags.Contains(SessionFlags.Green))
             {
                 Flag = "Green";
             }

@@ -54,6 +54,8 @@ namespace BrakeBiasHelper.Views
 
         private void wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            ((WebClient)sender).Dispose();
+
             if (e.Error == null)
             {
                 Process.Start(filename);

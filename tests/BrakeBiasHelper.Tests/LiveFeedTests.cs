@@ -66,8 +66,8 @@ namespace BrakeBiasHelper.Tests
             var rules = new (int bits, string word)[]
             {
                 (0x10000, "Black Flag"), (0x20000, "DQ"), (0x100000, "Repair"), (0x1, "Checkered"),
-                (0x10000000, "Green"), (0x20, "Blue"), (0x8, "Yellow"), (0x2, "White"), (0x100, "Yellow"),
-                (0x2, "White"), (0x4000, "Yellow"), (0x2, "White"), (0x10000 | 0x8, "Yellow"), (0, "Yellow")
+                (0x10000000, "Checkered"), (0x4, "Green"), (0x20, "Blue"), (0x8, "Yellow"), (0x2, "White"),
+                (0x100, "Yellow"), (0x2, "White"), (0x4000, "Yellow"), (0x2, "White"), (0x10000 | 0x8, "Yellow"), (0, "Yellow")
             };
             Start(1);
 

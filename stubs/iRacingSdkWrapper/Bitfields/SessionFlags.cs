@@ -8,14 +8,14 @@ namespace iRacingSdkWrapper.Bitfields
     {
         Checkered = 0x1,
         White = 0x2,
+        Green = 0x4,
         Yellow = 0x8,
         Blue = 0x20,
         YellowWaving = 0x100,
         Caution = 0x4000,
         Black = 0x10000,
         Disqualify = 0x20000,
-        Repair = 0x100000,
-        StartHidden = 0x10000000
+        Repair = 0x100000
     }
 
     public static class SessionFlagsExtensions
