@@ -112,11 +112,13 @@ namespace BrakeBiasHelper.Tests
 
         /// <summary>
         /// Starts the feed as the program does and waits for the first "Active", which the simulator's
-        /// Connected gives whether on track or not.
+        /// Connected gives whether on track or not. xunit's context runs posts side by side, where the
+        /// program's dispatcher runs them in turn, so the events are raised on the wrapper's own thread.
         /// </summary>
         void Start(int isOnTrack)
         {
             Write(isOnTrack, 0);
+            SynchronizationContext.SetSynchronizationContext(null);
             iRacingData.IRStart();
             Assert.True(SpinWait.SpinUntil(() => { lock (inCar) return inCar.Contains("Active"); }, 5000));
         }
