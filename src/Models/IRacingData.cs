@@ -41,7 +41,7 @@ namespace BrakeBiasHelper.Models
         /// </summary>
         public void wrapper_Connected(object sender, EventArgs e)
         {
-            this.webSocketClass.StartWSSever();
+            this.webSocketClass.StartWSServer();
             InCar?.Invoke(this, "Active");
 
         }

@@ -23,7 +23,7 @@ namespace BrakeBiasHelper.Models
         /// </summary>
         private WebSocketServer webSocketServer = new WebSocketServer("ws://localhost:9998");
 
-        public void StartWSSever()
+        public void StartWSServer()
         {
             this.webSocketServer.AddWebSocketService<LiveData>("/livedata");
             this.webSocketServer.Start();
@@ -39,7 +39,7 @@ namespace BrakeBiasHelper.Models
             }
         }
         /// <summary>
-        /// Removes the service before stopping, so a later StartWSSever can add "/livedata" again.
+        /// Removes the service before stopping, so a later StartWSServer can add "/livedata" again.
         /// </summary>
         public void StopWSServer()
         {
