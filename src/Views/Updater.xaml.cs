@@ -36,7 +36,7 @@ namespace BrakeBiasHelper.Views
             }
             catch (Exception error)
             {
-                MessageBox.Show(error.Message.ToString());
+                MessageBox.Show(error.Message);
             }
         }
 
